@@ -1,0 +1,43 @@
+using UnityEngine;
+using Vuforia;
+
+/// <summary>
+/// Scan type (0 code, 1 AR, 2 card) and the phone's camera.
+/// </summary>
+public class ARScanManager : MonoBehaviour
+{
+    private int scanType = 1;
+
+    public void SetARScanType(int type)
+    {
+        BoxLog.debug("SetARScanType " + type);
+        scanType = type;
+    }
+
+    public void SwitchCamera()
+    {
+        if (CameraDevice.Instance.GetCameraDirection() == CameraDevice.CameraDirection.CAMERA_FRONT)
+        {
+            switchTo(CameraDevice.CameraDirection.CAMERA_BACK);
+        }
+        else
+        {
+            switchTo(CameraDevice.CameraDirection.CAMERA_FRONT);
+        }
+    }
+
+    public void SwitchToBackCamera()
+    {
+        if (CameraDevice.Instance.GetCameraDirection() != CameraDevice.CameraDirection.CAMERA_BACK)
+        {
+            switchTo(CameraDevice.CameraDirection.CAMERA_BACK);
+        }
+    }
+
+    private void switchTo(CameraDevice.CameraDirection direction)
+    {
+        CameraDevice.Instance.Stop();
+        CameraDevice.Instance.Init(direction);
+        CameraDevice.Instance.Start();
+    }
+}
