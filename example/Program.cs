@@ -15,6 +15,7 @@ public static class Program
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         Scene.Build(args.FirstOrDefault());
+        Console.WriteLine("[server] " + Scene.StartServer());
         Scene.Find("Slider").GetComponent<SliderExt>().onSliderStateChanged.AddListener(s => Console.WriteLine("[slider] " + s));
         Host.Step();
         for (string line; (line = Console.ReadLine()) != null;)
@@ -82,7 +83,7 @@ public static class Program
                 Host.SetOrientation(rest == "landscape" ? ScreenOrientation.LandscapeLeft : ScreenOrientation.Portrait);
                 break;
             case "wait":
-                for (float end = Time.time + f(0) - 1e-4f; Time.time < end; System.Threading.Thread.Sleep(2))
+                for (float end = Time.time + f(0) - 1e-4f; Time.time < end; System.Threading.Thread.Sleep(30))
                     Host.Step();
                 return;
             case "show":
@@ -106,8 +107,8 @@ public static class Program
     static void call(GameObject g, string type, string method, JArray args)
     {
         var c = g.components.First(x => x.GetType().Name == type);
-        var m = c.GetType().GetMethods().First(x => x.Name == method && x.GetParameters().Length == args.Count);
-        var values = m.GetParameters().Select((p, i) => args[i].ToObject(p.ParameterType)).ToArray();
+        var m = c.GetType().GetMethods().First(x => x.Name == method && x.GetParameters().Count(p => !p.IsOptional) <= args.Count && x.GetParameters().Length >= args.Count);
+        var values = m.GetParameters().Select((p, i) => i < args.Count ? args[i].ToObject(p.ParameterType) : p.DefaultValue).ToArray();
         var r = m.Invoke(c, values);
         if (m.ReturnType != typeof(void))
             Console.WriteLine("= " + r);
@@ -130,7 +131,7 @@ public static class Program
         }
     }
 
-    static string value(object v) => v is UnityEngine.Object o ? (o ? o.name : "null") : v is Array a ? a.Length + " items" : v?.ToString() ?? "null";
+    static string value(object v) => v is Texture t ? t.width + "x" + t.height : v is UnityEngine.Object o ? (o ? o.name : "null") : v is Array a ? a.Length + " items" : v?.ToString() ?? "null";
 
     static void tree(Transform t, string indent)
     {

@@ -67,7 +67,9 @@ public static partial class Scene
         ui.buyBtn.transform.localPosition = new Vector3(400f, -800f, 0f);
         ui.appContent = Child(canvas, "appContent", typeof(UIContrller_AppContent)).GetComponent<UIContrller_AppContent>();
         ui.appContent.likeBtn = Child(ui.appContent.gameObject, "likeBtn", typeof(Button), typeof(LikeImage)).GetComponent<Button>();
+        Wire(ui.appContent);
         Wire(ui);
+        ui.qrToggle.isOn = ui.cardToggle.isOn = false;
         foreach (var hidden in new[] { ui.captureObj, ui.loadingObj, ui.errorTipObj, ui.cardInfo.gameObject, ui.appContent.gameObject })
             hidden.SetActive(false);
     }

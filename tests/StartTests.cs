@@ -1,23 +1,10 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class StartTests
+public class StartTests : SceneTest
 {
-    readonly StringWriter output = new StringWriter();
-
-    public StartTests()
-    {
-        Console.SetOut(output);
-        Scene.Build();
-        Host.Step();
-    }
-
     [Fact]
     public void MyCameraGivesItsCanvasTheMainCamera()
     {
