@@ -44,6 +44,7 @@ public static partial class Scene
         Root("Slider", typeof(SliderExt));
         Root("Test", typeof(SUIFW.Test));
         Root("TestLoad", typeof(TestLoad));
+        buildContent(content);
 
         // The scene is loaded whole before its objects wake.
         foreach (var r in roots)
@@ -96,7 +97,7 @@ public static partial class Scene
     /// <summary>As the inspector would: a child named after each empty public field, holding what the field asks for.</summary>
     public static T Wire<T>(T b) where T : Component
     {
-        foreach (var f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+        foreach (var f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
         {
             var t = f.FieldType;
             if (f.GetValue(b) is UnityEngine.Object o && o || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)))
