@@ -44,6 +44,7 @@ public static partial class Scene
         Root("Slider", typeof(SliderExt));
         Root("Test", typeof(SUIFW.Test));
         Root("TestLoad", typeof(TestLoad));
+        Root("AliyunOCR", typeof(AliyunOCR));
         buildContent(content);
 
         // The scene is loaded whole before its objects wake.

@@ -12,6 +12,15 @@ public class ARScanManager : MonoBehaviour
     {
         BoxLog.debug("SetARScanType " + type);
         scanType = type;
+        // 名片模式开始扫描名片，其他模式停止
+        if (type == 2)
+        {
+            JJManager<AliyunOCR>.Instance.StartBusinessCardScan();
+        }
+        else
+        {
+            JJManager<AliyunOCR>.Instance.StopBusinessCardScan();
+        }
     }
 
     public void SwitchCamera()

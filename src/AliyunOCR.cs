@@ -25,11 +25,9 @@ public partial class AliyunOCR : MonoBehaviour
                 }
             }
         );
-        // url is a field, so each call appends another "?" to it.
-        url += "?";
         Debug.Log(url);
 
-        var request = new BestHTTP.HTTPRequest(new Uri(url)
+        var request = new BestHTTP.HTTPRequest(new Uri(url + "?")
         {
         }, BestHTTP.HTTPMethods.Post, (originalRequest, response) =>
         {
@@ -44,6 +42,7 @@ public partial class AliyunOCR : MonoBehaviour
                 // The card scan is stopped only after a successful reply; on failure it keeps
                 // running.
                 StopBusinessCardScan();
+                UIController.Instance.SetCardInfo(JsonConvert.DeserializeObject<AliyunOCRDataValue>(resultData.outputs[0].outputValue.dataValue));
             }
             else
             {

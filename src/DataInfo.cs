@@ -84,3 +84,21 @@ public class AliyunOCRDataValue
     public string[] email;
     public bool success;
 }
+
+/// <summary>
+/// The OCR reply, in the request's shape: outputs[0].outputValue.dataValue holds the card as JSON.
+/// </summary>
+public class AliyunOCRResultData
+{
+    public Output[] outputs;
+
+    public class Output
+    {
+        public OutputValue outputValue;
+    }
+
+    public class OutputValue
+    {
+        public string dataValue;
+    }
+}
