@@ -45,6 +45,7 @@ public static partial class Scene
         Root("Test", typeof(SUIFW.Test));
         Root("TestLoad", typeof(TestLoad));
         Root("AliyunOCR", typeof(AliyunOCR));
+        buildForms();
         buildContent(content);
 
         // The scene is loaded whole before its objects wake.
