@@ -12,7 +12,7 @@ namespace DG.Tweening
     public delegate void TweenCallback<in T>(T value);
 
     public enum Ease { Linear }
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { FastBeyond360 }
 
     public class Tween
     {
@@ -95,7 +95,7 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, Vector3 end, float duration) =>
             make(t, duration, () => { var from = t.localScale; return p => t.localScale = Vector3.Lerp(from, end, p); });
 
-        public static Tweener DOLocalRotate(this Transform t, Vector3 end, float duration, RotateMode mode = RotateMode.Fast) =>
+        public static Tweener DOLocalRotate(this Transform t, Vector3 end, float duration, RotateMode mode) =>
             make(t, duration, () => { var from = t.localEulerAngles; return p => t.localEulerAngles = Vector3.Lerp(from, end, p); });
 
         public static Tweener DOFade(this CanvasGroup g, float end, float duration) =>

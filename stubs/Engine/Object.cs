@@ -104,8 +104,8 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
-            transform.Walk().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+        public T[] GetComponentsInChildren<T>() =>
+            transform.Walk().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 
         public void SendMessage(string methodName, object value = null)
         {
@@ -126,10 +126,7 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -159,7 +156,6 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) => Host.coroutines.Remove(routine);
         public void StopAllCoroutines() => Host.coroutines.RemoveAll(c => c.owner == this);
         public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.Item1 == this && i.Item2 == methodName);
@@ -249,8 +245,6 @@ namespace UnityEngine
             get => up == null ? rot : up.rotation * rot;
             set => rot = up == null ? value : Quaternion.Inverse(up.rotation) * value;
         }
-
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
         public void Invoke() => calls.ToArray().ForEach(c => c());
     }
 
@@ -23,7 +22,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
         public void Invoke(T0 arg0) => calls.ToArray().ForEach(c => c(arg0));
     }
 
@@ -106,11 +104,10 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable, IDragHandler
     {
-        public float minValue, maxValue = 1f;
         float v;
-        public float value { get => v; set => v = Mathf.Clamp(value, minValue, maxValue); }
+        public float value { get => v; set => v = Mathf.Clamp(value, 0f, 1f); }
 
         // The handle follows the pointer; the stand-in's slider is 100 units wide.
-        public virtual void OnDrag(PointerEventData eventData) => value += eventData.delta.x / 100f * (maxValue - minValue);
+        public virtual void OnDrag(PointerEventData eventData) => value += eventData.delta.x / 100f;
     }
 }
