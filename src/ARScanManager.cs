@@ -6,12 +6,9 @@ using Vuforia;
 /// </summary>
 public class ARScanManager : MonoBehaviour
 {
-    private int scanType = 1;
-
     public void SetARScanType(int type)
     {
         BoxLog.debug("SetARScanType " + type);
-        scanType = type;
         // 名片模式开始扫描名片，其他模式停止
         if (type == 2)
         {
