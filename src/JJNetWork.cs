@@ -35,16 +35,12 @@ public class JJNetWork : JJAbstract<JJNetWork>
 
     public void DoLikeAction(int appid, int optype, OnRequestCallback callback)
     {
-        request(SERVER_URL + "like?ppId=" + appid + "&opType=" + optype, (response, errorCode) => {
-            callback(response.DataAsText, errorCode);
-        }).Send();
+        requestText(SERVER_URL + "like?ppId=" + appid + "&opType=" + optype, callback);
     }
 
     public void GetCommentList(int appid, OnRequestCallback callback)
     {
-        request(SERVER_URL + "comments?ppId=" + appid, (response, errorCode) => {
-            callback(response.DataAsText, errorCode);
-        }).Send();
+        requestText(SERVER_URL + "comments?ppId=" + appid, callback);
     }
 
     /// <summary>
@@ -75,6 +71,14 @@ public class JJNetWork : JJAbstract<JJNetWork>
             callback(item);
         };
         req.Send();
+    }
+
+    // The server's answer as text
+    private void requestText(string url, OnRequestCallback callback)
+    {
+        request(url, (response, errorCode) => {
+            callback(response.DataAsText, errorCode);
+        }).Send();
     }
 
     private HTTPRequest request(string url, Action<HTTPResponse, int> callback)
