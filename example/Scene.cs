@@ -73,7 +73,9 @@ public static partial class Scene
         Wire(ui.appContent);
         Wire(ui);
         ui.qrToggle.isOn = ui.cardToggle.isOn = false;
-        foreach (var hidden in new[] { ui.captureObj, ui.loadingObj, ui.errorTipObj, ui.cardInfo.gameObject, ui.appContent.gameObject })
+        var modes = Child(canvas, "modes", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        ui.qrToggle.group = ui.arToggle.group = ui.cardToggle.group = modes;
+        foreach (var hidden in new[] { ui.captureObj, ui.downloadLoadingObj, ui.loadingObj, ui.errorTipObj, ui.cardInfo.gameObject, ui.appContent.gameObject })
             hidden.SetActive(false);
     }
 

@@ -578,7 +578,7 @@ public class UIController : MonoBehaviour
     public void showProgress(int progress, bool isHidden = false) {
         progress = Mathf.Clamp(progress, 0, 100);
         // The rich-text size tag shrinks only the percent sign.
-        downloadLoadingObj.GetComponentInChildren<Text>().text = progress + "<size=50>%</size>";
+        downloadLoadingObj.GetComponentInChildren<Text>(true).text = progress + "<size=50>%</size>";
         downloadLoadingObj.SetActive(!isHidden);
     }
 

@@ -31,10 +31,11 @@ public class CameraScreenTests : SceneTest
         Assert.True(shown("Canvas/tipsBtn") && shown("Canvas/recordBtn"));
         run("toggle Canvas/cardToggle on");
         Assert.True(shown("Canvas/cardScanPanelObj") && !shown("Canvas/tipsBtn") && !shown("Canvas/qrScanPanelObj"));
-        run("toggle Canvas/cardToggle off");
         run("toggle Canvas/qrToggle on");
         Assert.True(shown("Canvas/qrScanPanelObj") && !shown("Canvas/cardScanPanelObj") && !shown("Canvas/tipsBtn"));
-        Assert.Contains("SetARScanType 2\nSetARScanType 0\n", output.ToString());
+        run("toggle Canvas/arToggle on");
+        Assert.True(shown("Canvas/tipsBtn") && !shown("Canvas/qrScanPanelObj") && !shown("Canvas/cardScanPanelObj"));
+        Assert.Contains("SetARScanType 2\nSetARScanType 0\nSetARScanType 1\n", output.ToString());
     }
 
     [Fact]
@@ -153,7 +154,9 @@ public class CameraScreenTests : SceneTest
         Host.Run(0.2f);
         Assert.False(shown("Canvas/errorTipObj"));
 
+        Assert.False(shown("Canvas/downloadLoadingObj"));
         ui.showProgress(150);
+        Assert.True(shown("Canvas/downloadLoadingObj"));
         Assert.Equal("100<size=50>%</size>", text("Canvas/downloadLoadingObj/Text"));
         ui.showProgress(-5);
         Assert.Equal("0<size=50>%</size>", text("Canvas/downloadLoadingObj/Text"));

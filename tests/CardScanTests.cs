@@ -34,7 +34,6 @@ public class CardScanTests : SceneTest
     public void TheArToggleStopsTheScan()
     {
         run("toggle Canvas/cardToggle on");
-        run("toggle Canvas/arToggle off");
         run("toggle Canvas/arToggle on");
         Host.Run(4.5f);
         Assert.Equal(0, uploads);

@@ -88,18 +88,40 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool on = true;
+        ToggleGroup inGroup;
+
+        public ToggleGroup group
+        {
+            get => inGroup;
+            set
+            {
+                inGroup?.toggles.Remove(this);
+                inGroup = value;
+                inGroup?.toggles.Add(this);
+            }
+        }
 
         public bool isOn
         {
             get => on;
             set
             {
-                if (on == value)
+                // The last toggle on in a group stays on unless the group allows switching off.
+                if (on == value || !value && inGroup != null && !inGroup.allowSwitchOff && !inGroup.toggles.Exists(t => t != this && t.on))
                     return;
                 on = value;
+                if (value && inGroup != null)
+                    inGroup.toggles.FindAll(t => t != this).ForEach(t => t.isOn = false);
                 onValueChanged.Invoke(value);
             }
         }
+    }
+
+    /// <summary>Toggles of one group: switching one on switches the others off.</summary>
+    public class ToggleGroup : MonoBehaviour
+    {
+        public bool allowSwitchOff;
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     public class Slider : Selectable, IDragHandler
