@@ -76,6 +76,9 @@ public static class Program
             case "call":
                 call(find(w[0]), w[1], w[2], w.Length > 3 ? JArray.Parse(string.Join(" ", w.Skip(3))) : new JArray());
                 break;
+            case "yield":
+                find("MyCoroutine").GetComponent<MyCoroutine>().YieldAndCallback(new WaitForSeconds(f(0)), () => Console.WriteLine("[callback]"));
+                break;
             case "pause":
                 Host.Pause(rest == "on");
                 break;
