@@ -83,7 +83,9 @@ public class JJNetWork : JJAbstract<JJNetWork>
 
     private HTTPRequest request(string url, Action<HTTPResponse, int> callback)
     {
-        HTTPRequest req = new HTTPRequest(new Uri(url), (originalRequest, response) => {
+        // An address that isn't one is sent as no address, so it fails like a request with no answer.
+        Uri.TryCreate(url, UriKind.Absolute, out Uri uri);
+        HTTPRequest req = new HTTPRequest(uri, (originalRequest, response) => {
             if (response.IsSuccess)
             {
                 callback(response, WWW_SUCCESS);

@@ -16,12 +16,12 @@ public class CameraScreenTests : SceneTest
         Host.Run(0.6f);
     }
 
-    static void setInfo(int ppId, int attentionNum)
+    static void setInfo(int ppId, int attentionNum, string logo = "http://assets.example/ShareFiles/images/logo.png")
     {
         ui.SetContentFound("Wine");
         Host.Step();
         ui.SetResourceDataInfo(Newtonsoft.Json.JsonConvert.DeserializeObject<ResourceDataInfo>(
-        "{body:{appInfo:{ppId:" + ppId + "},productInfo:{businessId:7,businessLogo:'http://assets.example/ShareFiles/images/logo.png',attentionNum:" + attentionNum + "}}}"));
+        "{body:{appInfo:{ppId:" + ppId + "},productInfo:{businessId:7,businessLogo:'" + logo + "',attentionNum:" + attentionNum + "}}}"));
     }
 
     [Fact]
@@ -214,6 +214,14 @@ public class CameraScreenTests : SceneTest
         Assert.Equal("8", text("Canvas/appContent/likeText"));
         run("click Canvas/appContent/likeBtn");
         Assert.Equal("9", text("Canvas/appContent/likeText"));
+    }
+
+    [Fact]
+    public void AnEmptyLogoAddressFailsQuietlyAndTheCountsAreStillShown()
+    {
+        setInfo(104, 3, "");
+        until(() => text("Canvas/appContent/likeText") == "8");
+        Assert.Equal("3", text("Canvas/appContent/commentText"));
     }
 
     [Theory]
