@@ -161,11 +161,12 @@ public class TestLoad : MonoBehaviour
             step.Log();
             return;
         }
-        // Tries bottles (i == 0), then caps (i == 1), then money (i == 2). Each purchase changes
-        // step itself before the copy is passed down, so later iterations start from the state
-        // left by earlier ones.
+        // Tries bottles (i == 0), then caps (i == 1), then money (i == 2). Each iteration buys on
+        // a fresh copy of the state it was given, so every exchange starts from that same state.
+        Step origin = step;
         for (int i = 0; i < 3; i++)
         {
+            step = origin.NewStep();
             if (i == 2)
             {
                 if(step.buyABeerWithMoney())
