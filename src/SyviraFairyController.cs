@@ -20,7 +20,7 @@ public class SyviraFairyController : ContentController
     private AudioSource audioSource;
     private FairyController fairyController;
 
-    private Tween tw1, tw2, tw3;
+    private Tween tw1, tw2, tw3, tw4, tw5;
 
     private bool hasInit;
     private bool isSharePanelShown;
@@ -132,6 +132,10 @@ public class SyviraFairyController : ContentController
         {
             tw2.Kill();
         }
+        if (tw4 != null)
+        {
+            tw4.Kill();
+        }
         if (IsInvoking("startAnimation"))
         {
             CancelInvoke("startAnimation");
@@ -139,9 +143,10 @@ public class SyviraFairyController : ContentController
 
         fairyObj.SetActive(false);
         environmentObj.SetActive(false);
+        bottleUpEffectObj.SetActive(false);
 
-        // The bottle glides back to its local origin over 1.2 s.
-        bottleObj.transform.DOLocalMove(Vector3.zero, 1.2f);
+        // The bottle glides back to its local origin over 1.2 s; reset() kills it on a refound.
+        tw5 = bottleObj.transform.DOLocalMove(Vector3.zero, 1.2f);
 
         bottleController.SetBottleControllerEnable(true);
 
@@ -178,11 +183,12 @@ public class SyviraFairyController : ContentController
     {
         bottleUpEffectObj.SetActive(true);
         fairyAnim.SetTrigger("FlyAway");
-        fairyObj.transform.DOLocalMoveY(2.4f, 5f)
+        tw4 = fairyObj.transform.DOLocalMoveY(2.4f, 5f)
             .SetEase(Ease.Linear);
 
         // The bottle rises for 2 s, spins 361° for 2 s, then moves to z -0.5 for 2 s after a 1 s
-        // delay, about 7 s in all. Each stage is stored so onTargetLost can kill it.
+        // delay, about 7 s in all. Each stage, like the fairy's rise, is stored so onTargetLost can
+        // kill it.
         tw3 = bottleObj.transform.DOLocalMoveY(0.2f, 2f)
             .OnComplete(() =>
             {
@@ -196,6 +202,10 @@ public class SyviraFairyController : ContentController
 
     private void reset()
     {
+        if (tw5 != null)
+        {
+            tw5.Kill();
+        }
         fairyObj.SetActive(true);
         environmentObj.SetActive(true);
 

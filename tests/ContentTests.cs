@@ -145,6 +145,12 @@ public class SyviraTests : SceneTest
         Host.Run(2.1f);
         Assert.True(sound.isPlaying);
         Assert.Equal(new Vector3(0, 0, 0.34f), find(s + "fairyObj").transform.localPosition);
+
+        Host.Run(13.5f);
+        run("call ImageTarget/Syvira SyviraFairyController onTargetLost");
+        run("call ImageTarget/Syvira SyviraFairyController onTargetRefound");
+        Host.Run(1f);
+        Assert.Equal(0f, find(s + "fairyObj").transform.localPosition.y);
     }
 
     [Fact]
