@@ -45,10 +45,12 @@ public class UIContrller_AppContent : MonoBehaviour
     private void OnLikeBtnClick() {
         // The shown count comes from the last server state in likeInfo, not from the current
         // label. Repeated taps therefore switch between two values instead of drifting. Only the
-        // CHECK_LIKE response refreshes likeInfo.
+        // CHECK_LIKE response refreshes likeInfo; until it has arrived the label stays as it is.
         if (likeImage.isLiked) {
             doLikeAction(minfo.body.appInfo.ppId, JJNetWork.CANCEL_LIKE);
             likeImage.setLiked(false, true);
+            if (likeInfo == null)
+                return;
 
             // Subtract the user's own like only if the server counted it; e.g. total 8 with
             // thumbsUp true → 7.
@@ -60,6 +62,8 @@ public class UIContrller_AppContent : MonoBehaviour
         else {
             doLikeAction(minfo.body.appInfo.ppId, JJNetWork.DO_LIKE);
             likeImage.setLiked(true, true);
+            if (likeInfo == null)
+                return;
 
             // Add one only if the server had not counted a like yet; e.g. total 8 with thumbsUp
             // false → 9.
@@ -80,6 +84,8 @@ public class UIContrller_AppContent : MonoBehaviour
 
     public void SetResourceDataInfo(ResourceDataInfo info) {
         minfo = info;
+        // The last item's like state is not this one's; the CHECK_LIKE reply below sets it.
+        likeInfo = null;
         getCompanyIcon(info.body.productInfo.businessLogo);
         commentText.text = getLikeOrCommentString(info.body.productInfo.attentionNum);
         // needSetState lets this response set the heart state, the label and likeInfo.

@@ -217,6 +217,17 @@ public class CameraScreenTests : SceneTest
     }
 
     [Fact]
+    public void ALikeTappedBeforeTheItemsLikeStateArrivesIsSentAndLeavesTheCount()
+    {
+        setInfo(105, 0);
+        until(() => text("Canvas/appContent/likeText") == "8");
+        setInfo(106, 0);
+        run("click Canvas/appContent/likeBtn");
+        Assert.Equal("8", text("Canvas/appContent/likeText"));
+        until(() => server("like?ppId=106&opType=0").Contains("\"total\":9"));
+    }
+
+    [Fact]
     public void AnEmptyLogoAddressFailsQuietlyAndTheCountsAreStillShown()
     {
         setInfo(104, 3, "");
