@@ -270,6 +270,9 @@ public class RmbController : ContentController
     /// <param name="targetObj"></param>
     private void playEffect(GameObject targetObj)
     {
+        // A tap within 0.4 s of the last one replaces its effect, which would else stay.
+        CancelInvoke("destoryEffect");
+        destoryEffect();
         effectObj = Instantiate(effectPrefabObj);
         effectObj.transform.position = targetObj.transform.position;
         Invoke("destoryEffect", 0.4f);
