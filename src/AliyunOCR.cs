@@ -27,9 +27,7 @@ public partial class AliyunOCR : MonoBehaviour
         );
         Debug.Log(url);
 
-        var request = new BestHTTP.HTTPRequest(new Uri(url + "?")
-        {
-        }, BestHTTP.HTTPMethods.Post, (originalRequest, response) =>
+        var request = new BestHTTP.HTTPRequest(new Uri(url + "?"), BestHTTP.HTTPMethods.Post, (originalRequest, response) =>
         {
             if (response.IsSuccess)
             {

@@ -223,12 +223,12 @@ public class TestLoad : MonoBehaviour
         // callback first.
         citem = item;
         BoxLog.debug("status " + item.status);
-        if (item.status == 1002)
+        if (item.status == TaskItemInfo.STATUS_DOWNLOADING)
         {
             // Progress is scaled to a percent and truncated, e.g. 0.376 shows 37.
             UIController.Instance.showProgress((int)(item.progress * 100), false);
         }
-        if (item.status == 1006)
+        if (item.status == TaskItemInfo.STATUS_UNZIPPED)
         {
             UIController.Instance.showProgress(100,true);
 
@@ -271,7 +271,7 @@ public class TestLoad : MonoBehaviour
         AssetBundle cab = AssetBundle.LoadFromMemory(bts);
         GameObject obj = cab.LoadAsset<GameObject>("drbed002");
         Debug.Log("LoadFromMemory  " + Time.time);
-        GameObject tobj = GameObject.Instantiate(obj) as GameObject;
+        GameObject tobj = GameObject.Instantiate(obj);
         Debug.Log("Instantiate  " + Time.time);
         tobj.transform.position = new Vector3(0, 0, 6);
         tobj.transform.localEulerAngles = new Vector3(-90, 0, 0);
@@ -293,7 +293,7 @@ public class TestLoad : MonoBehaviour
         yield return bundle;
         GameObject obj = bundle.LoadAsset<GameObject>("drbed002");
         Debug.Log("LoadFromMemory  " + Time.time);
-        GameObject tobj = GameObject.Instantiate(obj) as GameObject;
+        GameObject tobj = GameObject.Instantiate(obj);
         Debug.Log("Instantiate  " + Time.time);
         tobj.transform.position = new Vector3(0, 0, 6);
         tobj.transform.localEulerAngles = new Vector3(-90, 0, 0);
@@ -324,7 +324,7 @@ public class TestLoad : MonoBehaviour
         {
             GameObject obj = bundle.LoadAsset<GameObject>("rmb");
             Debug.Log("LoadFromMemory  " + Time.time);
-            GameObject tobj = GameObject.Instantiate(obj) as GameObject;
+            GameObject tobj = GameObject.Instantiate(obj);
             Debug.Log("Instantiate  " + Time.time);
             tobj.transform.position = new Vector3(0, 0, 6);
             tobj.transform.localEulerAngles = new Vector3(-90, 0, 0);

@@ -138,7 +138,6 @@ public class UIController : MonoBehaviour
         JJRecordHelper.Instance.Init(OnRecordAction);
     }
 
-    private static DG.Tweening.TweenCallback<float> iw;
     void Start () {
         initUI();
     }
