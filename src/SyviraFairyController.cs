@@ -20,7 +20,7 @@ public class SyviraFairyController : ContentController
     private AudioSource audioSource;
     private FairyController fairyController;
 
-    private Tween tw1, tw2, tw3, tw4, tw5;
+    private Tween bottleSpinTween, bottleMoveTween, bottleRiseTween, fairyRiseTween, bottleReturnTween;
 
     private bool hasInit;
     private bool isSharePanelShown;
@@ -120,21 +120,21 @@ public class SyviraFairyController : ContentController
             CancelInvoke("DelayCall");
         }
 
-        if (tw3 != null)
+        if (bottleRiseTween != null)
         {
-            tw3.Kill();
+            bottleRiseTween.Kill();
         }
-        if (tw1 != null)
+        if (bottleSpinTween != null)
         {
-            tw1.Kill();
+            bottleSpinTween.Kill();
         }
-        if (tw2 != null)
+        if (bottleMoveTween != null)
         {
-            tw2.Kill();
+            bottleMoveTween.Kill();
         }
-        if (tw4 != null)
+        if (fairyRiseTween != null)
         {
-            tw4.Kill();
+            fairyRiseTween.Kill();
         }
         if (IsInvoking("startAnimation"))
         {
@@ -146,7 +146,7 @@ public class SyviraFairyController : ContentController
         bottleUpEffectObj.SetActive(false);
 
         // The bottle glides back to its local origin over 1.2 s; reset() kills it on a refound.
-        tw5 = bottleObj.transform.DOLocalMove(Vector3.zero, 1.2f);
+        bottleReturnTween = bottleObj.transform.DOLocalMove(Vector3.zero, 1.2f);
 
         bottleController.SetBottleControllerEnable(true);
 
@@ -183,18 +183,18 @@ public class SyviraFairyController : ContentController
     {
         bottleUpEffectObj.SetActive(true);
         fairyAnim.SetTrigger("FlyAway");
-        tw4 = fairyObj.transform.DOLocalMoveY(2.4f, 5f)
+        fairyRiseTween = fairyObj.transform.DOLocalMoveY(2.4f, 5f)
             .SetEase(Ease.Linear);
 
         // The bottle rises for 2 s, spins 361° for 2 s, then moves to z -0.5 for 2 s after a 1 s
         // delay, about 7 s in all. Each stage, like the fairy's rise, is stored so onTargetLost can
         // kill it.
-        tw3 = bottleObj.transform.DOLocalMoveY(0.2f, 2f)
+        bottleRiseTween = bottleObj.transform.DOLocalMoveY(0.2f, 2f)
             .OnComplete(() =>
             {
-                tw1 = bottleObj.transform.DOLocalRotate(new Vector3(0, -361f, 0), 2f, RotateMode.FastBeyond360).OnComplete(() =>
+                bottleSpinTween = bottleObj.transform.DOLocalRotate(new Vector3(0, -361f, 0), 2f, RotateMode.FastBeyond360).OnComplete(() =>
                 {
-                    tw2 = bottleObj.transform.DOLocalMoveZ(-0.5f, 2f)
+                    bottleMoveTween = bottleObj.transform.DOLocalMoveZ(-0.5f, 2f)
                     .SetDelay(1f);
                 });
             });
@@ -202,9 +202,9 @@ public class SyviraFairyController : ContentController
 
     private void reset()
     {
-        if (tw5 != null)
+        if (bottleReturnTween != null)
         {
-            tw5.Kill();
+            bottleReturnTween.Kill();
         }
         fairyObj.SetActive(true);
         environmentObj.SetActive(true);

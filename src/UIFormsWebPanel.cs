@@ -39,9 +39,9 @@ public class UIFormsWebPanel : BaseUIForm
             });
     }
 
-    public void SetWebUrl(string title) {
+    public void SetWebUrl(string url) {
         titleText.text = "即将前往网页";
-        bodyText.text = title;
+        bodyText.text = url;
         // Val goes from 0 to 3 over 3 s, and the cast truncates it. The button reads (3), (2),
         // (1), then (0) at the end, and OnComplete replaces it.
         countTweener = DOVirtual.Float(0, countSpend, countSpend, (val) => {
